@@ -1,10 +1,7 @@
-using Calculator.Calculation.Constructions;
-using Calculator.ClassExtensions;
 using Calculator.Common.Enums;
 using Calculator.Common.Enums.Extensions;
 using Calculator.Common.Helpers;
 using Calculator.Models.Base;
-using Calculator.Resources.Languages;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
 using System.Collections.Generic;

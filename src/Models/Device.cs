@@ -1,8 +1,6 @@
-using Calculator.Common.Displayable;
 using Calculator.Common.Enums;
 using Calculator.Common.Enums.Extensions;
 using Calculator.Common.Items;
-using Calculator.Methods;
 using Calculator.Models.Base;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;

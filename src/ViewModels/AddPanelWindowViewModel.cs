@@ -5,6 +5,7 @@ using Calculator.Models;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Panel = Calculator.Models.Panel;
 
 namespace Calculator.ViewModels;
 
@@ -29,7 +30,7 @@ internal sealed partial class AddPanelWindowViewModel(Configuration configuratio
         // A loop gets a single channel, and two lines get a second channel below.
         var firstChannel = new Channel
         {
-            Name = Loop ? ELineName.Loop : ELineName.Line1
+            Name = Loop ? ELineName.LineRing : ELineName.Line1
         };
         panel.Channels.Add(firstChannel);
         if (!Loop)

@@ -4,7 +4,7 @@ using Calculator.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using DynamicData;
-using Eremex.AvaloniaUI.Controls.Utils;
+using Calculator.Common.Extensions;
 
 namespace Calculator.ViewModels;
 
@@ -67,7 +67,7 @@ internal sealed partial class BrandsWindowViewModel : ViewModelBase
 
         // Panels are recalculated after cables lose the brand and before the brand leaves the
         // list.
-        panels.ForEach(item => item.Calc());
+        panels.ForEachM(item => item.Calc());
         configuration.CableBrands.Remove(toRemoveList);
     }
 

@@ -4,7 +4,7 @@ using Eremex.AvaloniaUI.Controls;
 using Eremex.AvaloniaUI.Controls.DataGrid;
 using System.Linq;
 using Calculator.Models;
-using Eremex.AvaloniaUI.Controls.Utils;
+using Calculator.Common.Extensions;
 using Calculator.Views;
 using Calculator.Common.Enums;
 using Calculator.Common;
@@ -54,14 +54,14 @@ internal sealed partial class CablesWindowViewModel : ViewModelBase
 
         // Panels and all nested devices are moved to the replacement before the cable leaves the
         // catalogue, so nothing still points at it.
-        configuration.Panels.ForEach(item =>
+        configuration.Panels.ForEachM(item =>
         {
             if (item.Cable == SelectedCable)
             {
                 item.Cable = firstCable;
             }
 
-            item.Channels.ForEach(it =>
+            item.Channels.ForEachM(it =>
             {
                 foreach (var device in it.Children)
                     SetCableForChildrenParams(device);
@@ -69,7 +69,7 @@ internal sealed partial class CablesWindowViewModel : ViewModelBase
         });
         Configuration.Cables.Remove(SelectedCable);
         // Recalculation runs after the removal, so panels use the replacement cables.
-        panels.ForEach(item => item.Calc());
+        panels.ForEachM(item => item.Calc());
 
         void SetCableForChildrenParams(Device device)
         {
@@ -91,7 +91,7 @@ internal sealed partial class CablesWindowViewModel : ViewModelBase
         // strings exactly.
         if (e.Column.FieldName is "Resistivity" or "Brand")
         {
-            panels.ForEach(item => item.Calc());
+            panels.ForEachM(item => item.Calc());
         }
     }
 

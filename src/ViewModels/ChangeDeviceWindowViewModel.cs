@@ -1,7 +1,6 @@
 using Avalonia.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Calculator.Common.Controls;
 using Calculator.Common.Enums;
 using Calculator.Common.Enums.Extensions;
 using Calculator.Common.Items;

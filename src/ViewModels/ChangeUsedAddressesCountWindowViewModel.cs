@@ -1,7 +1,6 @@
 using Avalonia.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Calculator.Common.Controls;
 using Calculator.Models;
 using System;
 using System.Collections.Generic;

@@ -69,12 +69,12 @@ internal sealed partial class MainViewModel : ViewModelBase
     private List<ThemeVariantInfo> themeVariants = new([
         new ThemeVariantInfo(
             name: "Light",
-            variant: ThemeVariant.Light,
+            themeVariant: ThemeVariant.Light,
             toolTip: ResManager.LightThemeToolTip),
 
         new ThemeVariantInfo(
             name: "Dark",
-            variant: ThemeVariant.Dark,
+            themeVariant: ThemeVariant.Dark,
             toolTip: ResManager.DarkThemeToolTip),
     ]);
 

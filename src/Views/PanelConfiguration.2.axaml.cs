@@ -15,11 +15,6 @@ namespace Calculator.Views
 {
     internal sealed partial class PanelConfiguration : UserControl
     {
-        public PanelConfiguration()
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
         /// <summary>
         /// Each call builds a new Image because a control can have only one parent.
         /// </summary>
@@ -50,8 +45,8 @@ namespace Calculator.Views
                 {
                     VerticalAlignment = VerticalAlignment.Center
                 };
-                presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
-                presenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
+                presenter.Bind(ContentPresenter.ContentProperty, (IBinding)new TemplateBinding(ContentControl.ContentProperty));
+                presenter.Bind(ContentPresenter.ContentTemplateProperty, (IBinding)new TemplateBinding(ContentControl.ContentTemplateProperty));
                 // A plain string header is shown as centred, wrapped, semibold text instead of the
                 // default presenter output.
                 presenter.DataTemplates.Add(new FuncDataTemplate<string>((_, _) => CreateHeaderText()));
@@ -61,7 +56,7 @@ namespace Calculator.Views
                     VerticalAlignment = VerticalAlignment.Center,
                     HorizontalAlignment = HorizontalAlignment.Center
                 };
-                contentGrid.Bind(Layoutable.MarginProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
+                contentGrid.Bind(Layoutable.MarginProperty, (IBinding)new TemplateBinding(TemplatedControl.PaddingProperty));
                 contentGrid.Children.Add(presenter);
 
                 var resizeGrip = new Thumb
@@ -84,9 +79,9 @@ namespace Calculator.Views
                     Name = "HeaderBorder"
                 };
                 scope.Register("HeaderBorder", headerBorder);
-                headerBorder.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-                headerBorder.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-                headerBorder.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+                headerBorder.Bind(Border.BorderThicknessProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderThicknessProperty));
+                headerBorder.Bind(Border.BorderBrushProperty, (IBinding)new TemplateBinding(TemplatedControl.BorderBrushProperty));
+                headerBorder.Bind(Border.BackgroundProperty, (IBinding)new TemplateBinding(TemplatedControl.BackgroundProperty));
                 headerBorder.Child = innerGrid;
 
                 // The fully transparent background keeps the whole header hit-testable, so clicks
@@ -110,7 +105,7 @@ namespace Calculator.Views
                 FontWeight = FontWeight.SemiBold,
                 TextWrapping = TextWrapping.Wrap
             };
-            text.Bind(TextBlock.TextProperty, new ReflectionBinding("."));
+            text.Bind(TextBlock.TextProperty, new Binding("."));
             text.SetValue(TextBlockHelper.ShowTooltipWhenTrimmingProperty, true);
             return text;
         }
@@ -144,13 +139,13 @@ namespace Calculator.Views
             scope.Register("PART_Editor", editor);
             // Two-way binding with PropertyChanged writes to the row on every keystroke, not when
             // focus leaves.
-            editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row." + propertyName)
+            editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row." + propertyName)
             {
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             });
             // Only the first validation error for the property is shown.
-            editor.Bind(BaseEditor.ErrorTextProperty, new ReflectionBinding("Row.PropertyErrors[" + propertyName + "][0]")
+            editor.Bind(BaseEditor.ErrorTextProperty, new Binding("Row.PropertyErrors[" + propertyName + "][0]")
             {
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             });

@@ -82,7 +82,7 @@ namespace Calculator.Views {
                 Grid.SetColumn(cell, column);
                 // The path is resolved by reflection at runtime, so a misspelt path still
                 // compiles.
-                var binding = new ReflectionBinding(path);
+                var binding = new Binding(path);
                 // With a null converter the value is bound as is. Only the fault protection column
                 // passes a converter.
                 if (converter != null) {

@@ -40,7 +40,7 @@ internal sealed partial class PanelConfiguration : UserControl
                 // Two-way with PropertyChanged writes each edit back to the row at once, so
                 // validation and the error text below refresh while typing rather than on focus
                 // loss.
-                editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row." + property)
+                editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row." + property)
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
@@ -48,7 +48,7 @@ internal sealed partial class PanelConfiguration : UserControl
                 // The same property string forms both the value path and the error key, so it must
                 // match the row's property name and its key in PropertyErrors. Only the first
                 // error message for that property is shown.
-                editor.Bind(BaseEditor.ErrorTextProperty, new ReflectionBinding("Row.PropertyErrors[" + property + "][0]")
+                editor.Bind(BaseEditor.ErrorTextProperty, new Binding("Row.PropertyErrors[" + property + "][0]")
                 {
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 });

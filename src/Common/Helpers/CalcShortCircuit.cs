@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Calculator.Common.Extensions;
-using Calculator.Common.Models.Enums;
 using Calculator.Models;
 using Calculator.Models.Base;
 

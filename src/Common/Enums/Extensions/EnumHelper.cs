@@ -33,12 +33,12 @@ namespace Calculator.Common.Enums.Extensions
             return resourceKey;
         }
 
-        public static string GetNameAttribute(object current)
+        public static string GetNameAttribute(this object current)
         {
             return GetDisplayValue(current, "Name");
         }
 
-        public static string GetDescriptionAttribute(object current)
+        public static string GetDescriptionAttribute(this object current)
         {
             return GetDisplayValue(current, "Description");
         }

@@ -1,0 +1,1 @@
+namespace DevExpress.XtraPrinting { internal static class Placeholder {} }
