@@ -156,7 +156,7 @@ internal sealed partial class MainViewModel : ViewModelBase
                     views[item] = new PanelConfiguration { DataContext = item };
                 }
 
-                SelectedView = views[SelectedPanel!];
+                SelectedPanel = Panels.FirstOrDefault();
 
                 FilePath = path;
                 // FileName holds the full path, the same as FilePath.

@@ -85,6 +85,9 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
         this.PropertyErrors[propertyName].Add(error);
         this.RaiseErrorsChanged(propertyName);
         this.OnPropertyChanged(propertyName);
+        // A new dictionary each time, so a binding to PropertyErrors[...] reads the errors again.
+        this.PropertyErrors = new(this.PropertyErrors);
+        this.OnPropertyChanged(nameof(PropertyErrors));
     }
 
     /// <summary>
@@ -99,6 +102,9 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
 
         this.RaiseErrorsChanged(propertyName);
         this.OnPropertyChanged(propertyName);
+        // A new dictionary each time, so a binding to PropertyErrors[...] reads the errors again.
+        this.PropertyErrors = new(this.PropertyErrors);
+        this.OnPropertyChanged(nameof(PropertyErrors));
     }
 
     /// <summary>
@@ -133,7 +139,8 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
     #endregion
 
     /// <summary>
-    /// Словарь групп по ошибкам
+    /// Словарь групп по ошибкам; public, so that the views' cells can bind to it.
     /// </summary>
-    protected readonly Dictionary<string, List<string>> PropertyErrors = [];
+    [JsonIgnore]
+    public Dictionary<string, List<string>> PropertyErrors { get; private set; } = [];
 }
