@@ -1,4 +1,7 @@
-// Stand-in for the DevExpress reporting suite (not served by any registry).
+// Stand-in for the DevExpress reporting suite (not served by any registry): a JSON data source that
+// parses its JSON text when filled.
+using System.Text.Json;
+
 namespace DevExpress.DataAccess.Json;
 
 public class CustomJsonSource(string json)
@@ -10,5 +13,8 @@ public class JsonDataSource
 {
     public CustomJsonSource? JsonSource { get; set; }
 
-    public void Fill() { }
+    /// <summary>The parsed data, set by Fill.</summary>
+    public JsonElement Root { get; private set; }
+
+    public void Fill() => Root = JsonDocument.Parse(JsonSource?.Json ?? "null").RootElement.Clone();
 }

@@ -1,1 +1,0 @@
-namespace DevExpress.XtraPrinting { internal static class Placeholder {} }
