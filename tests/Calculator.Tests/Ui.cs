@@ -2,6 +2,7 @@ using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using Avalonia.Threading;
+using Calculator.Common.Enums;
 using Calculator.ViewModels;
 using Calculator.Views;
 
@@ -20,11 +21,11 @@ internal static class Ui
     {
         Window.WindowOpenedEvent.AddClassHandler<Window>((window, _) =>
         {
-            if (window is not MainWindow && Answers.Count > 0)
-            {
-                var answer = Answers.Dequeue();
-                Dispatcher.UIThread.Post(() => answer(window));
-            }
+            if (window is MainWindow)
+                return;
+            // A window nobody expected is closed, so the test fails instead of waiting.
+            Action<Window> answer = Answers.Count > 0 ? Answers.Dequeue() : unexpected => unexpected.Close();
+            Dispatcher.UIThread.Post(() => answer(window));
         });
     }
 
@@ -52,6 +53,35 @@ internal static class Ui
     {
         var button = Find<Button>(window, buttonName);
         button.Command!.Execute(button.CommandParameter);
+    }
+
+    public static async Task<PanelConfigurationViewModel> AddPanel(MainViewModel main, string name, bool loop)
+    {
+        Then(window =>
+        {
+            Find<TextBox>(window, "PanelNameBox").Text = name;
+            Find<CheckBox>(window, "LoopBox").IsChecked = loop;
+            Press(window, "AddButton");
+        });
+        await main.AddPanelCommand.ExecuteAsync(null);
+        return main.SelectedPanel!;
+    }
+
+    /// <summary>Adds devices through the add-device dialog into the selected line or branch.</summary>
+    public static async Task AddDevices(PanelConfigurationViewModel panel, EDeviceType type, int count = 1, double length = 10,
+        bool inverted = false, int? addresses = null)
+    {
+        Then(window =>
+        {
+            var dialog = (AddDeviceWindowViewModel)window.DataContext!;
+            dialog.Type = type;
+            dialog.Count = count;
+            dialog.LineLength = length;
+            dialog.IsInverted = inverted;
+            dialog.AddressesUsed = addresses ?? dialog.AddressesUsed;
+            Press(window, "AddButton");
+        });
+        await panel.AddDeviceCommand.ExecuteAsync(null);
     }
 
     public static void Pump() => Dispatcher.UIThread.RunJobs();
