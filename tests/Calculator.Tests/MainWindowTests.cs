@@ -134,7 +134,7 @@ public class MainWindowTests
         Ui.Then(window =>
         {
             var cables = (CablesWindowViewModel)window.DataContext!;
-            Ui.Click(window, "AddButton");
+            Ui.Press(window, "AddButton");
             firstCable.Resistivity = 1;
             cables.GridCellValueChangedCommand.Execute(new DataGridCellEventArgsBase(new GridColumn("Resistivity"), firstCable));
             resistanceAfterEdit = panel.LineRCommon;
@@ -173,6 +173,7 @@ public class MainWindowTests
                 brands.SelectedBrand = "B1";
                 Ui.Press(window, "RemoveButton");
                 window.Close();
+                cablesWindow.Close();
             });
             Ui.Press(cablesWindow, "BrandsButton");
         });
