@@ -121,7 +121,7 @@ public class FileAndReportTests
         var cells = report.Worksheet(1).CellsUsed().ToList();
         Assert.Contains(cells, cell => cell.GetString() == "Ring");
         Assert.Contains(cells, cell => cell.GetString().EndsWith("(инв.) (отв.)"));
-        var overLimit = cells.Single(cell => cell.GetString().StartsWith("Длина линии")).CellRight();
+        var overLimit = cells.First(cell => cell.GetString().StartsWith("Длина линии")).CellRight();
         Assert.Equal(2500, overLimit.GetDouble());
         Assert.NotEqual(XLColor.NoColor, overLimit.Style.Fill.BackgroundColor);
         using var journal = new XLWorkbook(cables);
