@@ -18,7 +18,7 @@ public class FileAndReportTests
         var main = new MainViewModel();
         FakeFiles.Install(Ui.Main(main));
         var ring = await Ui.AddPanel(main, "Ring", true);
-        await Ui.AddDevices(ring, EDeviceType.MC, length: 2500);
+        await Ui.AddDevices(ring, EDeviceType.MC, length: 3100);
         var lines = await Ui.AddPanel(main, "Lines", false);
         await Ui.AddDevices(lines, EDeviceType.ISO_FP_T, length: 20);
         lines.SelectedElement = lines.Panel.Channels[0].Children[0];
@@ -122,11 +122,11 @@ public class FileAndReportTests
         Assert.Contains(cells, cell => cell.GetString() == "Ring");
         Assert.Contains(cells, cell => cell.GetString().EndsWith("(инв.) (отв.)"));
         var overLimit = cells.First(cell => cell.GetString().StartsWith("Длина линии")).CellRight();
-        Assert.Equal(2500, overLimit.GetDouble());
+        Assert.Equal(3100, overLimit.GetDouble());
         Assert.NotEqual(XLColor.NoColor, overLimit.Style.Fill.BackgroundColor);
         using var journal = new XLWorkbook(cables);
         var rows = journal.Worksheet(1).RowsUsed().Select(row => string.Join("|", row.Cells(1, 5).Select(cell => cell.GetString()))).ToList();
-        Assert.Contains("Кольцо Ring|МС||1x2x0,35; D=0,67 мм|2500", rows);
+        Assert.Contains("Кольцо Ring|МС||1x2x0,35; D=0,67 мм|3100", rows);
     }
 
     [AvaloniaFact]
