@@ -130,6 +130,21 @@ namespace Calculator.Models
             ValidateElement(nameof(LineLength));
         }
 
+        /// <summary>
+        /// A resistivity edit in the cables window changes the shared cable, so the segment
+        /// resistance read from it is announced again.
+        /// </summary>
+        partial void OnCableChanged(Cable? oldValue, Cable newValue)
+        {
+            if (oldValue is not null)
+                oldValue.PropertyChanged -= OnCablePropertyChanged;
+            if (newValue is not null)
+                newValue.PropertyChanged += OnCablePropertyChanged;
+        }
+
+        private void OnCablePropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
+            => OnPropertyChanged(nameof(TotalResistance));
+
         partial void OnConsumptionChanged(double oldValue, double newValue)
         {
             ValidateElement(nameof(Consumption));

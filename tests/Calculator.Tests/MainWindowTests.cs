@@ -130,6 +130,8 @@ public class MainWindowTests
         var firstCable = vm.CurrentConfiguration.Cables[0];
         var resistanceBefore = panel.LineRCommon;
         var resistanceAfterEdit = 0d;
+        bool segmentAnnounced = false, segmentAnnouncedOnEdit = false;
+        panel.Panel.Channels[0].Children[0].PropertyChanged += (_, e) => segmentAnnounced |= e.PropertyName == nameof(Device.TotalResistance);
 
         Ui.Then(window =>
         {
@@ -138,6 +140,7 @@ public class MainWindowTests
             firstCable.Resistivity = 1;
             cables.GridCellValueChangedCommand.Execute(new DataGridCellEventArgsBase(new GridColumn("Resistivity"), firstCable));
             resistanceAfterEdit = panel.LineRCommon;
+            segmentAnnouncedOnEdit = segmentAnnounced;
             cables.SelectedCable = firstCable;
             Ui.ThenPress("Yes");
             Ui.Press(window, "RemoveButton");
@@ -146,6 +149,7 @@ public class MainWindowTests
         await vm.ShowCablesCommand.ExecuteAsync(null);
 
         Assert.True(resistanceAfterEdit > resistanceBefore);
+        Assert.True(segmentAnnouncedOnEdit);
         Assert.Equal(5, vm.CurrentConfiguration.Cables.Count);
         Assert.DoesNotContain(firstCable, vm.CurrentConfiguration.Cables);
         Assert.Same(vm.CurrentConfiguration.Cables[0], panel.Panel.Channels[0].Children[0].Cable);
