@@ -103,6 +103,15 @@ internal static class PdfExport
             }
             else
                 current = candidate;
+            // A word wider than its cell is broken where the width runs out.
+            while (current.Length > 1 && paint.MeasureText(current) > width)
+            {
+                var fits = current.Length - 1;
+                while (fits > 1 && paint.MeasureText(current[..fits]) > width)
+                    fits--;
+                lines.Add(current[..fits]);
+                current = current[fits..];
+            }
         }
         lines.Add(current);
         return lines;

@@ -3,7 +3,8 @@
 // elements are: Band (Source: the array or object to repeat its content for), Heading (Field: the
 // text), Table (Source: the array of rows; Level: the field that marks a branch row, LevelMark: the
 // text added to it; Check and Limit: a row whose Check value is over a Limit above 0 is marked;
-// Hide: a value shown empty) with its Column elements (Field, a dotted path; Caption; Width).
+// Hide: a value shown empty) with its Column elements (Field, a dotted path; Caption; Width; Hide
+// for that column alone).
 using System.Globalization;
 using System.Text.Json;
 using System.Xml.Linq;
@@ -70,7 +71,7 @@ public class XtraReport
             var branch = level is not null && Number(Select(item, level)) > 0;
             var max = limit is null ? 0 : Number(Select(item, limit));
             var marked = check is not null && max > 0 && Number(Select(item, check)) > max;
-            var cells = table.Elements("Column").Select(column => Text(Select(item, (string?)column.Attribute("Field")), hide)).ToList();
+            var cells = table.Elements("Column").Select(column => Text(Select(item, (string?)column.Attribute("Field")), (string?)column.Attribute("Hide") ?? hide)).ToList();
             if (branch && cells.Count > 0)
                 cells[0] += (string?)table.Attribute("LevelMark") ?? string.Empty;
             rows.Add(new ReportRow(cells, branch ? 1 : 0, marked));
