@@ -64,6 +64,9 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
     private void RaiseErrorsChanged(string propertyName)
     {
         ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(propertyName));
+        // A new dictionary each time, so a binding to PropertyErrors[...] reads the errors again.
+        this.PropertyErrors = new(this.PropertyErrors);
+        this.OnPropertyChanged(nameof(PropertyErrors));
     }
 
     /// <summary>
@@ -85,9 +88,6 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
         this.PropertyErrors[propertyName].Add(error);
         this.RaiseErrorsChanged(propertyName);
         this.OnPropertyChanged(propertyName);
-        // A new dictionary each time, so a binding to PropertyErrors[...] reads the errors again.
-        this.PropertyErrors = new(this.PropertyErrors);
-        this.OnPropertyChanged(nameof(PropertyErrors));
     }
 
     /// <summary>
@@ -102,9 +102,6 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
 
         this.RaiseErrorsChanged(propertyName);
         this.OnPropertyChanged(propertyName);
-        // A new dictionary each time, so a binding to PropertyErrors[...] reads the errors again.
-        this.PropertyErrors = new(this.PropertyErrors);
-        this.OnPropertyChanged(nameof(PropertyErrors));
     }
 
     /// <summary>
