@@ -111,7 +111,8 @@ internal sealed partial class CableChangeParametersWindowViewModel : ViewModelBa
     }
 
     /// <summary>
-    /// Switching channels resets Cable to that channel's last added cable, which may be null.
+    /// Switching channels resets Cable to that channel's last added cable, otherwise the first
+    /// catalogue cable. The constructor sets the channel before Cables, and then sets Cable itself.
     /// </summary>
-    partial void OnSelectedChannelChanged(Channel value) => Cable = value.LastAddedCableItem;
+    partial void OnSelectedChannelChanged(Channel value) => Cable = value.LastAddedCableItem ?? Cables?.First();
 }

@@ -159,7 +159,7 @@ namespace Calculator.ViewModels
 			return allCopiedAddresses;
 		}
 
-		[ObservableProperty] [NotifyCanExecuteChangedFor(nameof(DeleteDeviceCommand))] [NotifyCanExecuteChangedFor(nameof(UpDeviceCommand))] [NotifyCanExecuteChangedFor(nameof(DownDeviceCommand))] [NotifyCanExecuteChangedFor(nameof(ChangeDeviceTypeCommand))]
+		[ObservableProperty] [NotifyCanExecuteChangedFor(nameof(DeleteDeviceCommand))] [NotifyCanExecuteChangedFor(nameof(UpDeviceCommand))] [NotifyCanExecuteChangedFor(nameof(DownDeviceCommand))] [NotifyCanExecuteChangedFor(nameof(ChangeDeviceTypeCommand))] [NotifyCanExecuteChangedFor(nameof(CopyDevicesCommand))] [NotifyCanExecuteChangedFor(nameof(PasteDevicesCommand))]
 		private PanelChild selectedElement;
 
 		[ObservableProperty] [NotifyPropertyChangedFor(nameof(Devices))]
@@ -243,7 +243,7 @@ namespace Calculator.ViewModels
 			// The loop works on a snapshot so that removals cannot invalidate the enumeration.
 			foreach (var selectedElement in SelectedElements.ToList())
 			{
-				if (selectedElement is not Device currentDevice) return;
+				if (selectedElement is not Device currentDevice) continue;
 				currentDevice.SublineRootElement.Children.Remove(currentDevice);
 			}
 

@@ -1,8 +1,12 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.VisualTree;
 using Calculator.Common.Enums;
 using Calculator.Models;
+using Calculator.Models.Base;
 using Calculator.ViewModels;
 using Eremex.AvaloniaUI.Controls.DataGrid;
 using Eremex.AvaloniaUI.Controls.TreeList;
@@ -21,6 +25,29 @@ public class PanelTests
     }
 
     private static List<Device> Line(PanelConfigurationViewModel panel, int index = 0) => panel.Panel.Channels[index].Children.ToList();
+
+    private static T ViewControl<T>(MainViewModel main, string name) where T : Control
+        => main.SelectedView!.FindControl<T>(name)!;
+
+    /// <summary>Clicks the tree's node of that line or device, as a user selects it.</summary>
+    private static void ClickNode(MainViewModel main, PanelChild node)
+    {
+        var window = Ui.Main(main);
+        window.UpdateLayout();
+        var item = ViewControl<TreeListControl>(main, "Tree").GetVisualDescendants().OfType<TreeViewItem>().First(item => item.DataContext == node);
+        var point = item.TranslatePoint(new Point(40, 8), window)!.Value;
+        window.MouseDown(point, MouseButton.Left);
+        window.MouseUp(point, MouseButton.Left);
+    }
+
+    /// <summary>The devices of the grid's shown rows, top to bottom.</summary>
+    private static List<object?> GridRows(MainViewModel main)
+    {
+        var grid = ViewControl<DataGridControl>(main, "DevicesGrid");
+        grid.UpdateLayout();
+        return grid.GetVisualDescendants().OfType<DataGridRow>().Where(row => row.IsVisible)
+            .OrderBy(row => row.GetIndex()).Select(row => row.DataContext).ToList();
+    }
 
     [AvaloniaFact]
     public async Task AddDevices_IntoLineAndIntoBranch_CountsAddressesAndTables()
@@ -65,12 +92,25 @@ public class PanelTests
         Assert.Single(Line(panel));
         Assert.Equal(1, panel.CountAddress);
         Assert.Equal(20, panel.LineICommon);
+
+        // A line in the selection is passed over; every selected device still goes.
+        await Ui.AddDevices(panel, EDeviceType.MC, count: 2);
+        panel.SelectedElement = Line(panel)[0];
+        panel.SelectedElements.Add(Line(panel)[0]);
+        panel.SelectedElements.Add(panel.Panel.Channels[0]);
+        panel.SelectedElements.Add(Line(panel)[2]);
+        Ui.ThenPress("Yes");
+        panel.DeleteDeviceCommand.Execute(null);
+
+        Assert.Single(Line(panel));
+        Assert.Equal(1, panel.CountAddress);
+        Assert.Equal(1, Line(panel)[0].AlternationCount);
     }
 
     [AvaloniaFact]
     public async Task UpDown_MovesDeviceAndRecalculates()
     {
-        var (_, panel) = await NewPanel(loop: true);
+        var (main, panel) = await NewPanel(loop: true);
         await Ui.AddDevices(panel, EDeviceType.MC, length: 10);
         await Ui.AddDevices(panel, EDeviceType.IPD_SHA, length: 20);
         var second = Line(panel)[1];
@@ -78,6 +118,7 @@ public class PanelTests
 
         panel.UpDeviceCommand.Execute(null);
         Assert.Same(second, Line(panel)[0]);
+        Assert.Equal(Line(panel), GridRows(main));
         Assert.Equal(1, second.AlternationCount);
         Assert.Equal(20, second.TotalLength);
         Assert.False(panel.UpDeviceCommand.CanExecute(null));
@@ -141,11 +182,38 @@ public class PanelTests
     }
 
     [AvaloniaFact]
+    public async Task EditCable_LineWithNoLastCable_TakesFirstCatalogueCable()
+    {
+        var (main, panel) = await NewPanel(loop: false);
+        await Ui.AddDevices(panel, EDeviceType.MC, length: 100);
+        panel.SelectedElement = Line(panel)[0];
+        panel.CopyDevicesCommand.Execute(null);
+        panel.SelectedElement = panel.Panel.Channels[1];
+        panel.PasteDevicesCommand.Execute(null);
+        Line(panel, 1)[0].Cable = main.CurrentConfiguration.Cables[4];
+        panel.SelectedElement = panel.Panel.Channels[0];
+
+        Ui.Then(window =>
+        {
+            var dialog = (CableChangeParametersWindowViewModel)window.DataContext!;
+            dialog.SelectedChannel = panel.Panel.Channels[1];
+            dialog.ShouldChangeCableType = true;
+            Ui.Press(window, "ChangeButton");
+        });
+        await panel.EditCableCommand.ExecuteAsync(null);
+
+        Assert.Same(main.CurrentConfiguration.Cables[0], Line(panel, 1)[0].Cable);
+        Assert.Equal(12.7, panel.LineR2);
+    }
+
+    [AvaloniaFact]
     public async Task CopyPasteDevices_AddsClones()
     {
-        var (_, panel) = await NewPanel(loop: false);
+        var (main, panel) = await NewPanel(loop: false);
         await Ui.AddDevices(panel, EDeviceType.MC);
-        panel.SelectedElement = Line(panel)[0];
+        ClickNode(main, panel.Panel.Channels[0]);
+        ClickNode(main, Line(panel)[0]);
+        Assert.True(ViewControl<Button>(main, "CopyDevicesButton").IsEffectivelyEnabled);
         panel.CopyDevicesCommand.Execute(null);
         panel.SelectedElement = panel.Panel.Channels[1];
 
@@ -191,7 +259,7 @@ public class PanelTests
     [AvaloniaFact]
     public async Task GridEdit_OfLengthRecalculates_OtherColumnsDoNot()
     {
-        var (_, panel) = await NewPanel(loop: true);
+        var (main, panel) = await NewPanel(loop: true);
         await Ui.AddDevices(panel, EDeviceType.MC, length: 10);
         var device = Line(panel)[0];
 
@@ -201,6 +269,19 @@ public class PanelTests
         panel.GridCellValueChangedCommand.Execute(new DataGridCellEventArgsBase(new GridColumn("LineLength"), device));
         Assert.Equal(40, panel.LineCableLength1);
         Assert.Equal(40, panel.LineInfos.Single().LineLength);
+
+        // A length over its limit typed into the grid's cell commits, recalculates and shows the error.
+        var grid = ViewControl<DataGridControl>(main, "DevicesGrid");
+        grid.SelectedItem = device;
+        grid.CurrentColumn = grid.Columns[3];
+        Assert.True(grid.BeginEdit());
+        Ui.Pump();
+        var box = grid.GetVisualDescendants().OfType<TextBox>().Single(editor => editor.DataContext == device);
+        box.Focus();
+        box.Text = "3500";
+        Assert.True(grid.CommitEdit());
+        Assert.Equal(3500, panel.LineCableLength1);
+        Assert.NotNull(panel.GetErrors("LineCableLength1"));
     }
 
     [AvaloniaFact]
