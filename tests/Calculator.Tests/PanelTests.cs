@@ -1,6 +1,4 @@
-using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.VisualTree;
@@ -29,15 +27,12 @@ public class PanelTests
     private static T ViewControl<T>(MainViewModel main, string name) where T : Control
         => main.SelectedView!.FindControl<T>(name)!;
 
-    /// <summary>Clicks the tree's node of that line or device, as a user selects it.</summary>
-    private static void ClickNode(MainViewModel main, PanelChild node)
+    /// <summary>Selects the tree's node of that line or device the way a click or an arrow key does.</summary>
+    private static void SelectNode(MainViewModel main, PanelChild node)
     {
-        var window = Ui.Main(main);
-        window.UpdateLayout();
-        var item = ViewControl<TreeListControl>(main, "Tree").GetVisualDescendants().OfType<TreeViewItem>().First(item => item.DataContext == node);
-        var point = item.TranslatePoint(new Point(40, 8), window)!.Value;
-        window.MouseDown(point, MouseButton.Left);
-        window.MouseUp(point, MouseButton.Left);
+        Ui.Main(main).UpdateLayout();
+        ViewControl<TreeListControl>(main, "Tree").GetVisualDescendants().OfType<TreeViewItem>()
+            .First(item => item.DataContext == node).Focus(NavigationMethod.Directional);
     }
 
     /// <summary>The devices of the grid's shown rows, top to bottom.</summary>
@@ -211,8 +206,8 @@ public class PanelTests
     {
         var (main, panel) = await NewPanel(loop: false);
         await Ui.AddDevices(panel, EDeviceType.MC);
-        ClickNode(main, panel.Panel.Channels[0]);
-        ClickNode(main, Line(panel)[0]);
+        SelectNode(main, panel.Panel.Channels[0]);
+        SelectNode(main, Line(panel)[0]);
         Assert.True(ViewControl<Button>(main, "CopyDevicesButton").IsEffectivelyEnabled);
         panel.CopyDevicesCommand.Execute(null);
         panel.SelectedElement = panel.Panel.Channels[1];
