@@ -219,6 +219,12 @@ namespace Calculator.Models
             {
                 ClearErrors(nameof(NameString));
                 ClearErrors(nameof(Name));
+                // A child still out of range keeps its mark on this device.
+                if (Children.Any(child => child.HasErrors))
+                {
+                    AddError(nameof(NameString), "У дочерних элементов некорректные параметры!");
+                    AddError(nameof(Name), "У дочерних элементов некорректные параметры!");
+                }
             }
 
             // Called only after this element's own errors are settled.

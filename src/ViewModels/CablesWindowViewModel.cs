@@ -32,6 +32,7 @@ internal sealed partial class CablesWindowViewModel : ViewModelBase
     private void AddLine()
     {
         Configuration.Cables.Add(new Cable());
+        RemoveLineCommand.NotifyCanExecuteChanged();
     }
 
     [RelayCommand(CanExecute = nameof(CanRemoveCable))]

@@ -279,9 +279,11 @@ internal sealed partial class MainViewModel : ViewModelBase
         var lastPanel = Panels.Last();
         SelectedPanel = lastPanel;
 
-        // Panel count changed, so the add and paste limits must be re-evaluated.
+        // Panel count changed, so the add and paste limits and the save rule must be re-evaluated.
         AddPanelCommand.NotifyCanExecuteChanged();
         PastePanelCommand.NotifyCanExecuteChanged();
+        SaveConfigurationCommand.NotifyCanExecuteChanged();
+        SaveCurrentFileConfigurationCommand.NotifyCanExecuteChanged();
     }
     /// <summary>
     /// The same 127-panel limit is enforced in CanPaste; keep both in step.
@@ -296,8 +298,8 @@ internal sealed partial class MainViewModel : ViewModelBase
                 MessageBoxIcon.Question, MessageBoxResult.Yes) != MessageBoxResult.Yes)
             return;
 
-        // The removal is posted to the dispatcher, so it runs after this method returns, including
-        // the two notifications below.
+        // The removal is posted to the dispatcher, so it runs after this method returns. The two
+        // notifications follow it inside the posted call.
         Dispatcher.UIThread.Post(() =>
         {
             // SelectedPanel is read three times here and only reassigned afterwards, so all three
@@ -308,9 +310,9 @@ internal sealed partial class MainViewModel : ViewModelBase
 
             // With no panels left this is null, and SelectedView becomes null too.
             SelectedPanel = Panels.FirstOrDefault();
+            AddPanelCommand.NotifyCanExecuteChanged();
+            PastePanelCommand.NotifyCanExecuteChanged();
         });
-        AddPanelCommand.NotifyCanExecuteChanged();
-        PastePanelCommand.NotifyCanExecuteChanged();
     }
     private bool CanRemovePanel
         => SelectedPanel is not null;
@@ -341,9 +343,15 @@ internal sealed partial class MainViewModel : ViewModelBase
     private bool CanPaste()
         => CopyViewPanel is not null && Panels.Count < 127;
 
+    /// <summary>
+    /// Set once the user chose to close without saving, so the close that follows asks nothing.
+    /// </summary>
+    private bool closeWithoutSaving;
+
     [RelayCommand]
     private async Task Closing(WindowClosingEventArgs e)
     {
+        if (closeWithoutSaving) return;
         // With an open file, closing asks only when the configuration differs from the file on
         // disk. With no file and no panels, it closes silently.
         if (!string.IsNullOrEmpty(FilePath))
@@ -358,15 +366,15 @@ internal sealed partial class MainViewModel : ViewModelBase
 
     private async Task SaveConfig(CancelEventArgs e, string? path = null)
     {
+        // The close is cancelled before the question, because the event does not wait for the
+        // answer. Yes and No close the window again once the answer is in.
+        e.Cancel = true;
         switch (await MxMessageBox.ShowAsync(null, "Сохранить изменения?", "INFO", MessageBoxButtons.YesNoCancel,
                     MessageBoxIcon.Question, MessageBoxResult.Yes))
         {
             case MessageBoxResult.Yes:
-                // The close is cancelled first because the event cannot wait for the async save.
                 // After a successful save the window is closed again. That second pass finds the
                 // file identical to the configuration and closes without asking.
-                e.Cancel = true;
-                
                 // An empty result means the save picker was cancelled, so the window stays open.
                 if (!string.IsNullOrEmpty(await SaveConfiguration(path)))
                     if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime { MainWindow: not null } lifetime)
@@ -379,8 +387,12 @@ internal sealed partial class MainViewModel : ViewModelBase
             case MessageBoxResult.Abort:
             case MessageBoxResult.Retry:
             case MessageBoxResult.Ignore:
-            // These results leave e.Cancel untouched, so the window closes without saving.
-            case MessageBoxResult.None: break;
+            // These results close the window again without saving.
+            case MessageBoxResult.None:
+                closeWithoutSaving = true;
+                if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime { MainWindow: not null } desktop)
+                    desktop.MainWindow.Close();
+                break;
 
             default: throw new ArgumentOutOfRangeException();
         }
@@ -401,8 +413,8 @@ internal sealed partial class MainViewModel : ViewModelBase
         }
         catch
         {
-            // An unreadable file counts as unchanged, so closing goes ahead without a prompt.
-            return true;
+            // An unreadable or deleted file counts as changed, so closing offers to save.
+            return false;
         }
     }
 
@@ -477,11 +489,11 @@ internal sealed partial class MainViewModel : ViewModelBase
             await using (stream)
             {
                 await stream.WriteAsync(ms.ToArray());
-
-                // UseShellExecute is needed to open a document path with its associated program
-                // rather than run it as an executable.
-                Process.Start(new ProcessStartInfo(file.Path.LocalPath) { UseShellExecute = true });
             }
+
+            // The file is closed before it is opened. UseShellExecute is needed to open a document
+            // path with its associated program rather than run it as an executable.
+            Process.Start(new ProcessStartInfo(file.Path.LocalPath) { UseShellExecute = true });
         }
         catch (IOException)
         {
@@ -523,7 +535,8 @@ internal sealed partial class MainViewModel : ViewModelBase
                 throw new ArgumentOutOfRangeException();
         }
 
-        report.LoadLayoutFromXml(layout);
+        using (layout)
+            report.LoadLayoutFromXml(layout);
         JsonDataSource source = new()
         {
             JsonSource = new CustomJsonSource(json)

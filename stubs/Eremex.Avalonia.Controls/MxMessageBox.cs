@@ -1,6 +1,7 @@
 // Stand-in for the Eremex message box (the Eremex Avalonia controls are not served by any registry).
 // Show opens a modal box and runs a nested dispatcher loop until a button closes it, so it answers
-// synchronously; ShowAsync answers the same way before it returns.
+// synchronously; ShowAsync shows the same box from the dispatcher's queue and completes once it
+// is answered.
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
@@ -65,7 +66,7 @@ public static class MxMessageBox
 
     public static Task<MessageBoxResult> ShowAsync(Window? owner, string text, string caption, MessageBoxButtons buttons,
         MessageBoxIcon icon, MessageBoxResult defaultResult, object? options = null)
-        => Task.FromResult(Show(owner, text, caption, buttons, icon, defaultResult, options));
+        => Dispatcher.UIThread.InvokeAsync(() => Show(owner, text, caption, buttons, icon, defaultResult, options)).GetTask();
 
     private static MessageBoxResult[] Answers(MessageBoxButtons buttons) => buttons switch
     {

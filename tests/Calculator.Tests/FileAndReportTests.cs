@@ -86,20 +86,29 @@ public class FileAndReportTests
         Assert.False(unchanged.Cancel);
 
         main.Panels[0].Panel.Channels[0].Children[0].LineLength = 7;
+        // The close is held while the question waits for its answer.
         var cancel = ClosingArgs();
         Ui.ThenPress("Cancel");
-        await main.ClosingCommand.ExecuteAsync(cancel);
+        var closing = main.ClosingCommand.ExecuteAsync(cancel);
         Assert.True(cancel.Cancel);
-
-        var no = ClosingArgs();
-        Ui.ThenPress("No");
-        await main.ClosingCommand.ExecuteAsync(no);
-        Assert.False(no.Cancel);
-        Assert.DoesNotContain("\"LineLength\": 7.0", File.ReadAllText(path));
+        await closing;
+        Assert.True(cancel.Cancel);
 
         Ui.ThenPress("Yes");
         await main.ClosingCommand.ExecuteAsync(ClosingArgs());
         Assert.Contains("\"LineLength\": 7.0", File.ReadAllText(path));
+
+        // A deleted file still gets the question; No leaves it unsaved and the next close asks nothing.
+        main.Panels[0].Panel.Channels[0].Children[0].LineLength = 8;
+        File.Delete(path);
+        var asked = false;
+        Ui.Then(window => { asked = true; Ui.Click(window, "No"); });
+        await main.ClosingCommand.ExecuteAsync(ClosingArgs());
+        Assert.True(asked);
+        Assert.False(File.Exists(path));
+        var again = ClosingArgs();
+        await main.ClosingCommand.ExecuteAsync(again);
+        Assert.False(again.Cancel);
     }
 
     [AvaloniaFact]

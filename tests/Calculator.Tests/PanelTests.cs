@@ -361,7 +361,23 @@ public class PanelTests
         panel.SelectedElement = isolator;
         await Ui.AddDevices(panel, EDeviceType.MC, length: 3500);
 
-        Assert.Equal("У дочерних элементов некорректные параметры!", isolator.PropertyErrors[nameof(Device.NameString)][0]);
+        Assert.Contains("У дочерних элементов некорректные параметры!", isolator.PropertyErrors[nameof(Device.NameString)]);
+
+        // A length edit in the branch, before the recalculation, marks the owner and its line.
+        var child = isolator.Children[0];
+        child.LineLength = 10;
+        panel.Calc();
+        child.LineLength = 3500;
+        Assert.Equal("У дочерних элементов некорректные параметры!", panel.Panel.Channels[0].PropertyErrors[nameof(Device.NameString)][0]);
+
+        // An edit of the owner's own valid value keeps its children's mark.
+        isolator.LineLength = 20;
+        Assert.Equal(["У дочерних элементов некорректные параметры!"], isolator.PropertyErrors[nameof(Device.NameString)]);
+
+        // With the owner's own value out of range, a valid edit in its branch keeps the owner's own mark.
+        isolator.LineLength = 3500;
+        child.LineLength = 20;
+        Assert.Equal(["У элемента некорректные параметры!"], isolator.PropertyErrors[nameof(Device.NameString)]);
     }
 
     [AvaloniaFact]

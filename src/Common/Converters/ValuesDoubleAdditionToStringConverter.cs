@@ -20,7 +20,7 @@ namespace Calculator.Common.Converters
 
             // Adds only the first and last values and ignores any in between. 1.234 + 2.345 gives
             // "3.58", formatted with the current culture rather than the culture argument.
-            return $"{Math.Round((double)(values.FirstOrDefault() ?? 0) + (double)(values.LastOrDefault() ?? 0), 2)}";
+            return $"{Math.Round((double)(values.FirstOrDefault() ?? 0d) + (double)(values.LastOrDefault() ?? 0d), 2)}";
         }
 
         public override object ProvideValue(IServiceProvider serviceProvider)

@@ -70,8 +70,8 @@ namespace Calculator.Common.Helpers
                         res += (consumption / 1000) * resistance;
                         resAlarm += (consumptionAlarm / 1000) * resistance;
 
-                        var localConsumption = Math.Round(device.Children.Sum(item => item.DeviceItemNormalConsumption), 2);
-                        var localConsumptionAlarm = Math.Round(device.Children.Sum(item => item.DeviceItemConsumptionAlarm), 2);
+                        var localConsumption = Math.Round(BranchConsumption(device, item => item.DeviceItemNormalConsumption), 2);
+                        var localConsumptionAlarm = Math.Round(BranchConsumption(device, item => item.DeviceItemConsumptionAlarm), 2);
 
                         consumption = Math.Round(consumption - localConsumption - device.DeviceItemNormalConsumption, 2);
                         consumptionAlarm = Math.Round((consumptionAlarm - localConsumptionAlarm - device.DeviceItemConsumptionAlarm), 2);
@@ -141,8 +141,8 @@ namespace Calculator.Common.Helpers
             voltage += (consumption / 1000) * (device.TotalResistance + device.DeviceItem.ResistanceFaultProtection);
             voltageAlarm += (consumptionAlarm / 1000) * (device.TotalResistance + device.DeviceItem.ResistanceFaultProtection);
 
-            var localConsumption = Math.Round(device.Children.Sum(item => item.DeviceItemNormalConsumption), 2);
-            var localConsumptionAlarm = Math.Round(device.Children.Sum(item => item.DeviceItemConsumptionAlarm), 2);
+            var localConsumption = Math.Round(BranchConsumption(device, item => item.DeviceItemNormalConsumption), 2);
+            var localConsumptionAlarm = Math.Round(BranchConsumption(device, item => item.DeviceItemConsumptionAlarm), 2);
 
             consumption = Math.Round(consumption - localConsumption - device.DeviceItemNormalConsumption, 2);
             consumptionAlarm = Math.Round(consumptionAlarm - localConsumptionAlarm - device.DeviceItemConsumptionAlarm, 2);
@@ -166,6 +166,12 @@ namespace Calculator.Common.Helpers
             if (maxVoltage < voltage) maxVoltage = voltage;
             if (maxVoltageAlarm < voltageAlarm) maxVoltageAlarm = voltageAlarm;
         }
+
+        /// <summary>
+        /// Current of a branch, its sub-branches included.
+        /// </summary>
+        private static double BranchConsumption(Device device, Func<Device, double> consumption)
+            => device.Children.Sum(child => consumption(child) + BranchConsumption(child, consumption));
 
         /// <summary>
         /// Example: 50 mA through a 2 Ω segment with 0.5 Ω protection adds 0.05 × 2.5 = 0.125 V.

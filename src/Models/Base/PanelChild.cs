@@ -106,7 +106,7 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
 
     /// <summary>
     /// Marks a branch's parent device under both NameString and "Name" when any of its children has
-    /// errors. The check then continues from the parent device's own root element.
+    /// errors. The check then continues with the parent device, which marks its own root element.
     /// </summary>
     protected void SetParentError()
     {
@@ -115,9 +115,17 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
             return;
         }
 
-        // The errors are cleared first, so the mark goes away once every child is valid again.
+        // The errors are cleared first, so the children's mark goes away once every child is valid
+        // again.
         parentDevice.ClearErrors(nameof(this.NameString));
         parentDevice.ClearErrors("Name");
+
+        // The parent's own summary error stays while one of its own properties is out of range.
+        if (parentDevice.PropertyErrors.Keys.Any(key => key != nameof(NameString) && key != "Name"))
+        {
+            parentDevice.AddError(nameof(NameString), "У элемента некорректные параметры!");
+            parentDevice.AddError("Name", "У элемента некорректные параметры!");
+        }
 
         if (parentDevice.Children.Any(children => children.HasErrors))
         {
@@ -125,12 +133,12 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
             parentDevice.AddError("Name", "У дочерних элементов некорректные параметры!");
         }
 
-        if (parentDevice is not Device grandparentDevice)
+        if (parentDevice is not Device)
         {
             return;
         }
 
-        grandparentDevice.SublineRootElement.SetParentError();
+        parentDevice.SetParentError();
     }
 
     #endregion
