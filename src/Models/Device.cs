@@ -217,14 +217,9 @@ namespace Calculator.Models
             }
             else
             {
-                ClearErrors(nameof(NameString));
-                ClearErrors(nameof(Name));
-                // A child still out of range keeps its mark on this device.
-                if (Children.Any(child => child.HasErrors))
-                {
-                    AddError(nameof(NameString), "У дочерних элементов некорректные параметры!");
-                    AddError(nameof(Name), "У дочерних элементов некорректные параметры!");
-                }
+                // Only this element's own mark goes; a child's mark stays.
+                RemoveError(nameof(NameString), "У элемента некорректные параметры!");
+                RemoveError(nameof(Name), "У элемента некорректные параметры!");
             }
 
             // Called only after this element's own errors are settled.

@@ -105,6 +105,26 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
     }
 
     /// <summary>
+    /// Removes one message and keeps the property's others; an entry left empty goes. No events are
+    /// raised if the message was not there.
+    /// </summary>
+    protected void RemoveError(string propertyName, string error)
+    {
+        if (!this.PropertyErrors.TryGetValue(propertyName, out var errors) || !errors.Remove(error))
+        {
+            return;
+        }
+
+        if (errors.Count == 0)
+        {
+            this.PropertyErrors.Remove(propertyName);
+        }
+
+        this.RaiseErrorsChanged(propertyName);
+        this.OnPropertyChanged(propertyName);
+    }
+
+    /// <summary>
     /// Marks a branch's parent device under both NameString and "Name" when any of its children has
     /// errors. The check then continues with the parent device, which marks its own root element.
     /// </summary>
@@ -115,17 +135,10 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
             return;
         }
 
-        // The errors are cleared first, so the children's mark goes away once every child is valid
-        // again.
-        parentDevice.ClearErrors(nameof(this.NameString));
-        parentDevice.ClearErrors("Name");
-
-        // The parent's own summary error stays while one of its own properties is out of range.
-        if (parentDevice.PropertyErrors.Keys.Any(key => key != nameof(NameString) && key != "Name"))
-        {
-            parentDevice.AddError(nameof(NameString), "У элемента некорректные параметры!");
-            parentDevice.AddError("Name", "У элемента некорректные параметры!");
-        }
+        // The children's mark is removed first, so it goes away once every child is valid again.
+        // The parent's own mark stays.
+        parentDevice.RemoveError(nameof(this.NameString), "У дочерних элементов некорректные параметры!");
+        parentDevice.RemoveError("Name", "У дочерних элементов некорректные параметры!");
 
         if (parentDevice.Children.Any(children => children.HasErrors))
         {
