@@ -30,10 +30,10 @@ internal sealed partial class PanelConfiguration : UserControl
         columns[0].CellTemplate = CreateTotalLengthCellTemplate();
         columns[1].CellTemplate = CreateTotalResistanceCellTemplate();
         columns[2].CellTemplate = CreateFullLineResistanceCellTemplate();
-        columns[3].Header = XamlClosure_6.Build_13(null!);
-        columns[3].CellTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_6.Build_14(null!));
-        columns[4].Header = XamlClosure_6.Build_15(null!);
-        columns[4].CellTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_6.Build_16(null!));
-        columns[5].Header = XamlClosure_6.Build_17(null!);
+        columns[3].Header = DeviceColumnTemplates.BuildDeviceConsumptionHeader(null!);
+        columns[3].CellTemplate = new FuncDataTemplate<object>((_, _) => (Control)DeviceColumnTemplates.BuildDeviceConsumptionCell(null!));
+        columns[4].Header = DeviceColumnTemplates.BuildLineConsumptionHeader(null!);
+        columns[4].CellTemplate = new FuncDataTemplate<object>((_, _) => (Control)DeviceColumnTemplates.BuildLineConsumptionCell(null!));
+        columns[5].Header = DeviceColumnTemplates.BuildVoltageDropHeader(null!);
     }
 }

@@ -11,9 +11,9 @@ namespace Calculator.Views;
 
 internal sealed partial class PanelConfiguration : UserControl
 {
-    private partial class XamlClosure_6
+    private partial class DeviceColumnTemplates
     {
-        public static object Build_16(IServiceProvider d)
+        public static object BuildLineConsumptionCell(IServiceProvider serviceProvider)
         {
             var grid = new Grid
             {
@@ -56,7 +56,7 @@ internal sealed partial class PanelConfiguration : UserControl
             }
         }
 
-        public static object Build_17(IServiceProvider d)
+        public static object BuildVoltageDropHeader(IServiceProvider serviceProvider)
         {
             var grid = new Grid
             {

@@ -9,12 +9,12 @@ using Calculator.Common.Converters;
 
 namespace Calculator.Views {
     internal sealed partial class PanelConfiguration : UserControl {
-        private partial class XamlClosure_6 {
-            public static object Build_13(IServiceProvider d) {
+        private partial class DeviceColumnTemplates {
+            public static object BuildDeviceConsumptionHeader(IServiceProvider serviceProvider) {
                 return CreateHeaderGrid("Consumption");
             }
 
-            public static object Build_14(IServiceProvider d) {
+            public static object BuildDeviceConsumptionCell(IServiceProvider serviceProvider) {
                 var grid = new Grid {
                     ColumnDefinitions = new ColumnDefinitions("*,*,*"),
                     Margin = new Thickness(10d, 0d, 10d, 0d)
@@ -22,19 +22,20 @@ namespace Calculator.Views {
 
                 grid.Children.Add(CreateValueCell("Row.DeviceItemNormalConsumption", 0, null));
                 grid.Children.Add(CreateValueCell("Row.DeviceItemConsumptionAlarm", 1, null));
-                var converter = (IValueConverter)new NumericConverter().ProvideValue(d);
+                var converter = (IValueConverter)new NumericConverter().ProvideValue(serviceProvider);
                 grid.Children.Add(CreateValueCell("Row.DeviceItem.ConsumptionFaultProtection", 2, converter));
 
                 return grid;
             }
 
-            public static object Build_15(IServiceProvider d) {
+            public static object BuildLineConsumptionHeader(IServiceProvider serviceProvider) {
                 return CreateHeaderGrid("ConsumptionPanel");
             }
 
             /// <summary>
             /// Row 0 holds the title across all three columns. Row 1 holds Norm, Alarm and short
-            /// circuit in columns 0 to 2, the same order as the value cells in Build_14.
+            /// circuit in columns 0 to 2, the same order as the value cells in
+            /// BuildDeviceConsumptionCell.
             /// </summary>
             private static Grid CreateHeaderGrid(string titleKey) {
                 var grid = new Grid {
