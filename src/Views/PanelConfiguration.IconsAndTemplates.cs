@@ -7,7 +7,6 @@ using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
-using Avalonia.Media.Immutable;
 using Eremex.AvaloniaUI.Controls.Common;
 using Eremex.AvaloniaUI.Controls.Editors;
 using Eremex.AvaloniaUI.Icons;
@@ -89,7 +88,7 @@ namespace Calculator.Views
                 // empty areas pass input through.
                 var root = new Grid
                 {
-                    Background = new ImmutableSolidColorBrush(0x00FFFFFFu)
+                    Background = Brushes.Transparent
                 };
                 root.Children.Add(headerBorder);
                 return root;

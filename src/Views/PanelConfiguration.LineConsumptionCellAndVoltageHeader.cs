@@ -3,7 +3,6 @@ using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Media;
-using Avalonia.Media.Immutable;
 using Eremex.AvaloniaUI.Controls.Editors;
 using System;
 
@@ -30,8 +29,8 @@ internal sealed partial class PanelConfiguration : UserControl
             {
                 var editor = new TextEditor
                 {
-                    Background = new ImmutableSolidColorBrush(16777215U),
-                    BorderBrush = new ImmutableSolidColorBrush(16777215U),
+                    Background = Brushes.Transparent,
+                    BorderBrush = Brushes.Transparent,
                     VerticalAlignment = VerticalAlignment.Center,
                     HorizontalAlignment = HorizontalAlignment.Right
                 };
