@@ -186,14 +186,14 @@ namespace Calculator.Models
             Dictionary<string, (double MaxValue, double Actual)> propMaxValues =
               new()
               {
-                [nameof(TotalLength)] = (3000d, TotalLength),
-                [nameof(LineLength)] = (3000d, LineLength),
-                [nameof(FullLineResistance)] = (200d, FullLineResistance),
-                [nameof(Voltage)] = (6d, Voltage),
-                [nameof(VoltageAlarm)] = (6d, VoltageAlarm),
-                [nameof(Consumption)] = (250d, Consumption),
-                [nameof(ConsumptionAlarm)] = (250d, ConsumptionAlarm),
-                [nameof(ConsumptionFaultProtection)] = (250d, ConsumptionFaultProtection)
+                [nameof(TotalLength)] = (ValidationParameterLimits.LimitLineCableLength, TotalLength),
+                [nameof(LineLength)] = (ValidationParameterLimits.LimitLineCableLength, LineLength),
+                [nameof(FullLineResistance)] = (ValidationParameterLimits.LimitR, FullLineResistance),
+                [nameof(Voltage)] = (ValidationParameterLimits.LimitV, Voltage),
+                [nameof(VoltageAlarm)] = (ValidationParameterLimits.LimitV, VoltageAlarm),
+                [nameof(Consumption)] = (ValidationParameterLimits.LimitI, Consumption),
+                [nameof(ConsumptionAlarm)] = (ValidationParameterLimits.LimitI, ConsumptionAlarm),
+                [nameof(ConsumptionFaultProtection)] = (ValidationParameterLimits.LimitI, ConsumptionFaultProtection)
               };
 
             // Cleared first so that a value brought back within its limit loses the old error.
@@ -204,7 +204,7 @@ namespace Calculator.Models
             // is flagged.
             if (propMaxValues[property].Actual > maxValue)
             {
-                AddError(property, "Превышен допустимый параметр!");
+                AddError(property, ValidationErrorTextLines.ErrorParameterTooHigh);
             }
 
             //если у какого либо свойства есть ошибки, то пресвечиваем ошибки транспарентности
@@ -212,14 +212,14 @@ namespace Calculator.Models
             {
                 // Any other property error marks the whole element. Name and NameString are
                 // skipped in the check so this summary error does not keep itself alive.
-                AddError(nameof(NameString), "У элемента некорректные параметры!");
-                AddError(nameof(Name), "У элемента некорректные параметры!");
+                AddError(nameof(NameString), ValidationErrorTextLines.GeneralElementError);
+                AddError(nameof(Name), ValidationErrorTextLines.GeneralElementError);
             }
             else
             {
                 // Only this element's own mark goes; a child's mark stays.
-                RemoveError(nameof(NameString), "У элемента некорректные параметры!");
-                RemoveError(nameof(Name), "У элемента некорректные параметры!");
+                RemoveError(nameof(NameString), ValidationErrorTextLines.GeneralElementError);
+                RemoveError(nameof(Name), ValidationErrorTextLines.GeneralElementError);
             }
 
             // Called only after this element's own errors are settled.

@@ -109,9 +109,9 @@ internal sealed partial class AddDeviceWindowViewModel : ViewModelBase
     {
         // Each of Count devices may use at most an equal share of the addresses left under 255;
         // e.g. 200 already used and Count 5 give (255 - 200) / 5 = 11 per device.
-        MaximumAddressesPerDeviceAvailable = Count > 0 ? (255 - currentAddressCount) / Count : 255 - currentAddressCount;
+        MaximumAddressesPerDeviceAvailable = Count > 0 ? (ValidationParameterLimits.LimitDevices - currentAddressCount) / Count : ValidationParameterLimits.LimitDevices - currentAddressCount;
         // A type that uses no addresses is limited only by the remaining address count.
-        MaximumDeviceCountAvailable = AddressesUsed > 0 ? (255 - currentAddressCount) / AddressesUsed : 255 - currentAddressCount;
+        MaximumDeviceCountAvailable = AddressesUsed > 0 ? (ValidationParameterLimits.LimitDevices - currentAddressCount) / AddressesUsed : ValidationParameterLimits.LimitDevices - currentAddressCount;
         // The per-device maximum never exceeds what the device type itself supports.
         MaximumAddresses = DeviceItem.CountAddress > MaximumAddressesPerDeviceAvailable ? MaximumAddressesPerDeviceAvailable : DeviceItem.CountAddress;
     }
@@ -119,7 +119,7 @@ internal sealed partial class AddDeviceWindowViewModel : ViewModelBase
     /// <summary>
     /// The whole batch of AddressesUsed * Count must fit in the addresses still free on the line.
     /// </summary>
-    private bool CanChangeValue() => AddressesUsed >= MinimumAddresses && AddressesUsed <= MaximumAddresses && AddressesUsed * Count <= 255 - currentAddressCount;
+    private bool CanChangeValue() => AddressesUsed >= MinimumAddresses && AddressesUsed <= MaximumAddresses && AddressesUsed * Count <= ValidationParameterLimits.LimitDevices - currentAddressCount;
 
     [RelayCommand(CanExecute = nameof(CanAddDevice))]
     void AddDevice(Window window)

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using Avalonia.Controls;
+using Calculator.Common.Enums;
 using Calculator.Models;
 using Calculator.Models.Base;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -64,9 +65,8 @@ internal sealed partial class CableChangeParametersWindowViewModel : ViewModelBa
 
         // Every device under the channel, at any depth, gets the requested type and length.
         ChangeCableWithChildrenDevices(SelectedChannel);
-        // Only the channel whose Name is 0 also passes the change to the panel's own cable and
-        // line length.
-        if (SelectedChannel.Name == 0)
+        // Only the ring channel also passes the change to the panel's own cable and line length.
+        if (SelectedChannel.Name == ELineName.LineRing)
         {
             if (ShouldChangeCableType)
             {

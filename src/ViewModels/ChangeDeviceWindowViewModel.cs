@@ -79,7 +79,7 @@ internal sealed partial class ChangeDeviceWindowViewModel : ViewModelBase
         // New line total is the selected devices' old addresses swapped for the new per-device
         // count. For example, occupied 250 with two devices at 3 each (6) and a new count of 4
         // gives 250 - 6 + 8 = 252, which is allowed.
-        return this.newDeviceType.HasValue && this.usedAddress * this.devices.Count - sumAddresses + this.occupiedAddresses <= 255;
+        return this.newDeviceType.HasValue && this.usedAddress * this.devices.Count - sumAddresses + this.occupiedAddresses <= ValidationParameterLimits.LimitDevices;
     }
 
     partial void OnNewDeviceTypeChanged(EDeviceType? value)

@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Calculator.Common.Items;
 using Calculator.Models;
 using System;
 using System.Collections.Generic;
@@ -36,7 +37,7 @@ internal sealed partial class ChangeUsedAddressesCountWindowViewModel : ViewMode
         this.CurrentAddressCount = currentAddressCount;
         // This is 255 minus the addresses used outside the selection. For example, a total of 200
         // where the selection uses 20 leaves 255 - 180 = 75.
-        this.addressesAvailable = 255 - (currentAddressCount - this.devices.Sum(device => device.AddressesUsed));
+        this.addressesAvailable = ValidationParameterLimits.LimitDevices - (currentAddressCount - this.devices.Sum(device => device.AddressesUsed));
         this.GetMaxAddressesAllowed();
         this.NewAddressedUsedValue = this.MaximumAddressesPerDeviceAvailable;
         this.DevicesNames = this.devices.Select(device => device.NameString).ToList();

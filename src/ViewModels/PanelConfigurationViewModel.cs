@@ -65,11 +65,11 @@ namespace Calculator.ViewModels
 		}
 
 		[ObservableProperty] private string line1UsedDevicesTableName;
-		[ObservableProperty] private double limitI = 250;
-		[ObservableProperty] private double limitR = 200;
-		[ObservableProperty] private double limitV = 6;
-		[ObservableProperty] private int limitDevices = 255;
-		[ObservableProperty] private double limitCableLength = 3000;
+		[ObservableProperty] private double limitI = ValidationParameterLimits.LimitI;
+		[ObservableProperty] private double limitR = ValidationParameterLimits.LimitR;
+		[ObservableProperty] private double limitV = ValidationParameterLimits.LimitV;
+		[ObservableProperty] private int limitDevices = ValidationParameterLimits.LimitDevices;
+		[ObservableProperty] private double limitCableLength = ValidationParameterLimits.LimitLineCableLength;
 		[ObservableProperty] [NotifyCanExecuteChangedFor(nameof(AddDeviceCommand), nameof(PasteDevicesCommand))]
 		private int countAddress;
 
@@ -139,7 +139,7 @@ namespace Calculator.ViewModels
 		}
 
 		private bool CanPasteDevice()
-			=> SelectedElement != null && 255 - CountAddress >= CalcCopiedDevicesAddresses() && CopiedDevices.Count > 0;
+			=> SelectedElement != null && ValidationParameterLimits.LimitDevices - CountAddress >= CalcCopiedDevicesAddresses() && CopiedDevices.Count > 0;
 
 		/// <summary>
 		/// This counts each copied device and its direct children only.
@@ -229,7 +229,7 @@ namespace Calculator.ViewModels
 		/// CountAddress sums addresses over both channels, so the 255 limit applies to the whole
 		/// panel.
 		/// </summary>
-		private bool CanAddDevice() => CountAddress < 255;
+		private bool CanAddDevice() => CountAddress < ValidationParameterLimits.LimitDevices;
 
 		[RelayCommand(CanExecute = nameof(CanDeleteDevice))]
 		private void DeleteDevice()
@@ -959,23 +959,23 @@ namespace Calculator.ViewModels
 			ClearErrors("LineCableLength2");
 
 			if (LineICommon > LimitI)
-				AddError("LineICommon", "Превышен допустимый параметр!");
+				AddError("LineICommon", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (LineIAlarmCommon > LimitI)
-				AddError("LineIAlarmCommon", "Превышен допустимый параметр!");
+				AddError("LineIAlarmCommon", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (LineIKZCommon > LimitI)
-				AddError("LineIKZCommon", "Превышен допустимый параметр!");
+				AddError("LineIKZCommon", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (LineIKZAlarmCommon > LimitI)
-				AddError("LineIKZAlarmCommon", "Превышен допустимый параметр!");
+				AddError("LineIKZAlarmCommon", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (LineRCommon > LimitR)
-				AddError("LineRCommon", "Превышен допустимый параметр!");
+				AddError("LineRCommon", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (Voltage > LimitV)
-				AddError("Voltage", "Превышен допустимый параметр!");
+				AddError("Voltage", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (VoltageAlarm > LimitV)
-				AddError("VoltageAlarm", "Превышен допустимый параметр!");
+				AddError("VoltageAlarm", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (LineCableLength1 > LimitCableLength)
-				AddError("LineCableLength1", "Превышен допустимый параметр!");
+				AddError("LineCableLength1", ValidationErrorTextLines.ErrorParameterTooHigh);
 			if (LineCableLength2 > LimitCableLength)
-				AddError("LineCableLength2", "Превышен допустимый параметр!");
+				AddError("LineCableLength2", ValidationErrorTextLines.ErrorParameterTooHigh);
 		}
 
 		private void AddError(string propertyName, string error)

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using Calculator.Common.Items;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
 
@@ -137,13 +138,13 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
 
         // The children's mark is removed first, so it goes away once every child is valid again.
         // The parent's own mark stays.
-        parentDevice.RemoveError(nameof(this.NameString), "У дочерних элементов некорректные параметры!");
-        parentDevice.RemoveError("Name", "У дочерних элементов некорректные параметры!");
+        parentDevice.RemoveError(nameof(this.NameString), ValidationErrorTextLines.GeneralChildrenElementError);
+        parentDevice.RemoveError("Name", ValidationErrorTextLines.GeneralChildrenElementError);
 
         if (parentDevice.Children.Any(children => children.HasErrors))
         {
-            parentDevice.AddError(nameof(NameString), "У дочерних элементов некорректные параметры!");
-            parentDevice.AddError("Name", "У дочерних элементов некорректные параметры!");
+            parentDevice.AddError(nameof(NameString), ValidationErrorTextLines.GeneralChildrenElementError);
+            parentDevice.AddError("Name", ValidationErrorTextLines.GeneralChildrenElementError);
         }
 
         if (parentDevice is not Device)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System;
 using Calculator.Assets.Languages;
 using Calculator.Common.Extensions;
+using Calculator.Common.Items;
 using Calculator.ViewModels;
 
 namespace Calculator.Models.Report;
@@ -18,13 +19,13 @@ internal sealed class InformationReport
     /// <summary>
     /// Each limit becomes the MaxValue that a row's value is flagged against.
     /// </summary>
-    public double LimitI { get; set; } = 250;
+    public double LimitI { get; set; } = ValidationParameterLimits.LimitI;
 
-    public double LimitR { get; set; } = 200;
+    public double LimitR { get; set; } = ValidationParameterLimits.LimitR;
 
-    public double LimitLength { get; set; } = 3000;
+    public double LimitLength { get; set; } = ValidationParameterLimits.LimitLineCableLength;
 
-    public double LimitV { get; set; } = 6;
+    public double LimitV { get; set; } = ValidationParameterLimits.LimitV;
 
     #endregion
 
@@ -36,7 +37,7 @@ internal sealed class InformationReport
         PanelInfos =
         [
             new PanelInfo { Property = ResManager.TotalResistancePanel, Value = panelConfigurationViewModel.LineRCommon, MaxValue = this.LimitR },
-            new PanelInfo { Property = ResManager.TotalUsedAddresses, Value = panelConfigurationViewModel.CountAddress, MaxValue = 255 },
+            new PanelInfo { Property = ResManager.TotalUsedAddresses, Value = panelConfigurationViewModel.CountAddress, MaxValue = ValidationParameterLimits.LimitDevices },
             new PanelInfo { Property = ResManager.Voltage, Value = panelConfigurationViewModel.Voltage, MaxValue = this.LimitV },
             new PanelInfo { Property = ResManager.ReportLineLength, Value = Math.Round(panelConfigurationViewModel.LineCableLength1 + panelConfigurationViewModel.LineCableLength2, 2), MaxValue = this.LimitLength },
         ];
