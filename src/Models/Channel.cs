@@ -49,7 +49,7 @@ namespace Calculator.Models
         internal Channel Clone()
         {
             // The cable is shared by reference with the original, not copied.
-            var colView = new Channel
+            var clone = new Channel
             {
                 LastAddedCableItem = LastAddedCableItem,
                 LastAddedCableLength = LastAddedCableLength,
@@ -58,10 +58,10 @@ namespace Calculator.Models
             foreach (Device item in Children)
             {
                 // Passing the copy as owner makes cloned devices belong to the new channel.
-                colView.Children.Add(item.Clone(colView));
+                clone.Children.Add(item.Clone(clone));
             }
 
-            return colView;
+            return clone;
         }
     }
 }

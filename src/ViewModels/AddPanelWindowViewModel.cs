@@ -11,7 +11,7 @@ namespace Calculator.ViewModels;
 
 internal sealed partial class AddPanelWindowViewModel(Configuration configuration) : ViewModelBase
 {
-    private Configuration dc = configuration;
+    private Configuration configuration = configuration;
 
     [ObservableProperty]
     bool loop = true;
@@ -22,7 +22,7 @@ internal sealed partial class AddPanelWindowViewModel(Configuration configuratio
     private void AddPanel(Window window)
     {
         // First() throws if the configuration has no cables.
-        var panel = new Panel(dc.Cables.First())
+        var panel = new Panel(configuration.Cables.First())
         {
             Name = Name,
             IsLoop = Loop
@@ -41,7 +41,7 @@ internal sealed partial class AddPanelWindowViewModel(Configuration configuratio
             };
             panel.Channels.Add(secondChannel);
         }
-        dc.Panels.Add(panel);
+        configuration.Panels.Add(panel);
 
         window.Close(true);
     }

@@ -80,8 +80,8 @@ internal sealed partial class CablesWindowViewModel : ViewModelBase
             }
 
             if (!device.Children.Any()) return;
-            foreach (var tschild in device.Children)
-                SetCableForChildrenParams(tschild);
+            foreach (var child in device.Children)
+                SetCableForChildrenParams(child);
         }
     }
 

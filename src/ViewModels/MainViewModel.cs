@@ -123,14 +123,14 @@ internal sealed partial class MainViewModel : ViewModelBase
     [RelayCommand]
     private async Task OpenConfiguration(MxWindow window)
     {
-        var topLevel = window.StorageProvider;
+        var storageProvider = window.StorageProvider;
         var option = new FilePickerOpenOptions
         {
             Title = "Open GFG file",
             FileTypeFilter = [new FilePickerFileType("CFG files(*.txt)") { Patterns = ["*.txt"] }]
         };
 
-        var files = await topLevel.OpenFilePickerAsync(option);
+        var files = await storageProvider.OpenFilePickerAsync(option);
         if (files.Count == 0)
             return;
 
@@ -141,13 +141,13 @@ internal sealed partial class MainViewModel : ViewModelBase
             string json = await reader.ReadToEndAsync();
             // A null result is turned into an exception, so every read or parse failure ends in
             // the same error message.
-            if (JsonConvert.DeserializeObject<Configuration>(json) is Configuration cs)
+            if (JsonConvert.DeserializeObject<Configuration>(json) is Configuration configuration)
             {
                 // The old panels and their views are dropped before the new configuration is
                 // loaded, so no stale view stays in the dictionary.
                 Panels.Clear();
                 views.Clear();
-                CurrentConfiguration = cs;
+                CurrentConfiguration = configuration;
 
                 foreach (var item in CurrentConfiguration.Panels.Select(currentConfigurationPanel =>
                              new PanelConfigurationViewModel(currentConfigurationPanel, CurrentConfiguration.Cables)))
@@ -180,14 +180,14 @@ internal sealed partial class MainViewModel : ViewModelBase
         {
             if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime { MainWindow: not null } lifetime)
             {
-                var topLevel = lifetime.MainWindow.StorageProvider;
+                var storageProvider = lifetime.MainWindow.StorageProvider;
                 var option = new FilePickerSaveOptions
                 {
                     Title = "Save CFG file",
                     FileTypeChoices = [new FilePickerFileType("CFG files(*.txt)") { Patterns = ["*.txt"] }]
                 };
 
-                var file = await topLevel.SaveFilePickerAsync(option);
+                var file = await storageProvider.SaveFilePickerAsync(option);
                 if (file is null)
                     return string.Empty;
 
@@ -216,14 +216,14 @@ internal sealed partial class MainViewModel : ViewModelBase
         {
             if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime { MainWindow: not null } lifetime)
             {
-                var topLevel = lifetime.MainWindow.StorageProvider;
+                var storageProvider = lifetime.MainWindow.StorageProvider;
                 var option = new FilePickerSaveOptions
                 {
                     Title = "Save CFG file",
                     FileTypeChoices = [new FilePickerFileType("CFG files(*.txt)") { Patterns = ["*.txt"] }]
                 };
 
-                var file = await topLevel.SaveFilePickerAsync(option);
+                var file = await storageProvider.SaveFilePickerAsync(option);
                 if (file is null)
                     return;
 
@@ -422,14 +422,14 @@ internal sealed partial class MainViewModel : ViewModelBase
     [RelayCommand]
     private async Task PdfReport(TopLevel window)
     {
-        var topLevel = window.StorageProvider;
+        var storageProvider = window.StorageProvider;
         var option = new FilePickerSaveOptions
         {
             Title = "Save a PDF",
             FileTypeChoices = [new FilePickerFileType("PDF files(*.pdf)") { Patterns = ["*.pdf"] }]
         };
 
-        var file = await topLevel.SaveFilePickerAsync(option);
+        var file = await storageProvider.SaveFilePickerAsync(option);
         if (file is null)
             return;      
 
@@ -442,14 +442,14 @@ internal sealed partial class MainViewModel : ViewModelBase
     [RelayCommand]
     private async Task XlsxReport(TopLevel window)
     {
-        var topLevel = window.StorageProvider;
+        var storageProvider = window.StorageProvider;
         var option = new FilePickerSaveOptions
         {
             Title = "Save a XLSX",
             FileTypeChoices = [new FilePickerFileType("XLSX files(*.xlsx)") { Patterns = ["*.xlsx"] }]
         };
 
-        var file = await topLevel.SaveFilePickerAsync(option);
+        var file = await storageProvider.SaveFilePickerAsync(option);
         if (file is null)
             return;
 
@@ -462,14 +462,14 @@ internal sealed partial class MainViewModel : ViewModelBase
     [RelayCommand]
     private async Task XlsxCablesReport(TopLevel window)
     {
-        var topLevel = window.StorageProvider;
+        var storageProvider = window.StorageProvider;
         var option = new FilePickerSaveOptions
         {
             Title = "Save a XLSX",
             FileTypeChoices = [new FilePickerFileType("XLSX files(*.xlsx)") { Patterns = ["*.xlsx"] }]
         };
 
-        var file = await topLevel.SaveFilePickerAsync(option);
+        var file = await storageProvider.SaveFilePickerAsync(option);
         if (file is null)
             return;
 

@@ -378,17 +378,17 @@ namespace Calculator.ViewModels
 		{
 			// Non-device nodes are ignored, and only the first dragged device is moved. With no
 			// device at all, the drag is cancelled.
-			var listItem = e.Nodes.Where(item => item.Content is Device)
+			var draggedDevices = e.Nodes.Where(item => item.Content is Device)
 				.Select(item => item.Content as Device).ToList();
 
-			if (!listItem.Any())
+			if (!draggedDevices.Any())
 			{
 				e.Effects = DragDropEffects.None;
 				e.Handled = true;
 				return;
 			}
 
-			dragItem = listItem.First();
+			dragItem = draggedDevices.First();
 		}
 
 		private Device? dragItem;
@@ -892,36 +892,35 @@ namespace Calculator.ViewModels
 		}
 
 		/// <summary>
-		/// Here sourceItem is the node dropped onto and targetItem is the dragged device. A drop on
-		/// a channel puts the device at the top. A drop on a device that can hold children and sits
-		/// on a channel makes a childless dragged device its last child. Any other device drop
-		/// places it right after the drop node.
+		/// A drop on a channel puts the dragged device at the top. A drop on a device that can hold
+		/// children and sits on a channel makes a childless dragged device its last child. Any other
+		/// device drop places it right after the target.
 		/// </summary>
-		private void Drop(PanelChild sourceItem, Device targetItem)
+		private void Drop(PanelChild target, Device draggedDevice)
 		{
-			if (sourceItem is Channel sourceChannel)
+			if (target is Channel targetChannel)
 			{
-				targetItem.SublineRootElement.Children.Remove(targetItem);
-				sourceChannel.Children.Insert(0, targetItem);
-				targetItem.SublineRootElement = sourceChannel;
+				draggedDevice.SublineRootElement.Children.Remove(draggedDevice);
+				targetChannel.Children.Insert(0, draggedDevice);
+				draggedDevice.SublineRootElement = targetChannel;
 			}
-			else if (sourceItem is Device sourceDevice)
+			else if (target is Device targetDevice)
 			{
-				if (!targetItem.Children.Any() && sourceDevice.DeviceItem.HasChildren && sourceDevice.SublineRootElement is Channel)
+				if (!draggedDevice.Children.Any() && targetDevice.DeviceItem.HasChildren && targetDevice.SublineRootElement is Channel)
 				{
-					targetItem.SublineRootElement.Children.Remove(targetItem);
-					sourceItem.Children.Add(targetItem);
-					targetItem.SublineRootElement = sourceItem;
+					draggedDevice.SublineRootElement.Children.Remove(draggedDevice);
+					target.Children.Add(draggedDevice);
+					draggedDevice.SublineRootElement = target;
 				}
 				else
 				{
-					targetItem.SublineRootElement.Children.Remove(targetItem);
+					draggedDevice.SublineRootElement.Children.Remove(draggedDevice);
 					// The device is removed before IndexOf runs, so the index already allows for
 					// the shift when both share one list.
-					sourceDevice.SublineRootElement.Children.Insert(sourceDevice.SublineRootElement.Children.IndexOf(sourceDevice) + 1, targetItem);
+					targetDevice.SublineRootElement.Children.Insert(targetDevice.SublineRootElement.Children.IndexOf(targetDevice) + 1, draggedDevice);
 					// SublineRootElement must follow the move, because later removals use it to
 					// find the collection that owns the device.
-					targetItem.SublineRootElement = sourceDevice.SublineRootElement;
+					draggedDevice.SublineRootElement = targetDevice.SublineRootElement;
 				}
 			}
 
