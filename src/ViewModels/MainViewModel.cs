@@ -276,8 +276,7 @@ internal sealed partial class MainViewModel : ViewModelBase
 
         Panels.Add(newPanel);
 
-        var lastPanel = Panels.Last();
-        SelectedPanel = lastPanel;
+        SelectedPanel = Panels.Last();
 
         // Panel count changed, so the add and paste limits and the save rule must be re-evaluated.
         AddPanelCommand.NotifyCanExecuteChanged();

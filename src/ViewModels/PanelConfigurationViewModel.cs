@@ -234,7 +234,7 @@ namespace Calculator.ViewModels
 		[RelayCommand(CanExecute = nameof(CanDeleteDevice))]
 		private void DeleteDevice()
 		{
-			if (MxMessageBox.Show((Avalonia.Controls.Window?)null, "Вы действительно хотите удалить выбранные устройства?", "Удалить", MessageBoxButtons.YesNo,
+			if (MxMessageBox.Show(null, "Вы действительно хотите удалить выбранные устройства?", "Удалить", MessageBoxButtons.YesNo,
 				    MessageBoxIcon.Question, MessageBoxResult.Yes) != MessageBoxResult.Yes)
 			{
 				return;

@@ -80,12 +80,10 @@ namespace Calculator.Common.Helpers
             }
             else
             {
-                var maxItem = new List<Device>(1)
+                maxItemsListIKZ = new List<Device>(1)
                 {
                     panel.Channels.First().Children[indexesIKZ[0]]
                 };
-
-                maxItemsListIKZ = maxItem;
 
                 var itemsTo = panel.Channels.First().Children.Take(indexesIKZ[0]).ToList();
 
@@ -197,12 +195,10 @@ namespace Calculator.Common.Helpers
             }
             else
             {
-                var maxItem = new List<Device>(1)
+                maxItemsListIKZ = new List<Device>(1)
                 {
                     panel.Channels.First().Children[indexesIKZ[0]]
                 };
-
-                maxItemsListIKZ = maxItem;
 
                 var itemsTo = panel.Channels.First().Children.Take(indexesIKZ[0]).ToList();
 
