@@ -127,7 +127,8 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
 
     /// <summary>
     /// Marks a branch's parent device under both NameString and "Name" when any of its children has
-    /// errors. The check then continues with the parent device, which marks its own root element.
+    /// errors. The check then continues with the parent, which marks its own root element if it
+    /// is a device.
     /// </summary>
     protected void SetParentError()
     {
@@ -147,11 +148,7 @@ public partial class PanelChild : ObservableObject, INotifyDataErrorInfo
             parentDevice.AddError("Name", ValidationErrorTextLines.GeneralChildrenElementError);
         }
 
-        if (parentDevice is not Device)
-        {
-            return;
-        }
-
+        // A channel stops the walk at the check above.
         parentDevice.SetParentError();
     }
 
